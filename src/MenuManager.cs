@@ -64,6 +64,12 @@ public class MenuManager : MonoBehaviour
 
             if (Rate.alreadyRated == 0) {
                 Rate.appStartedNumber = (PlayerPrefs.GetInt ("appStartedNumber"));
+                // One start counted a run: the main scene's first load.
+                if (GlobalVariables.mainSceneLoadCount == 1) {
+                    Rate.appStartedNumber++;
+                    PlayerPrefs.SetInt ("appStartedNumber", Rate.appStartedNumber);
+                    PlayerPrefs.Save ();
+                }
                 Debug.Log ("appStartedNumber " + Rate.appStartedNumber);
 
                 // Every sixth counted start, the counter resets and the rate popup is shown.
