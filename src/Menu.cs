@@ -5,21 +5,21 @@ using UnityEngine;
 /// </summary>
 public class Menu : MonoBehaviour
 {
-    private Animator _animtor;
+    private Animator _animator;
 
     public bool IsOpen
     {
-        get { return _animtor.GetBool("IsOpen"); }
-        set { _animtor.SetBool("IsOpen", value); }
+        get { return _animator.GetBool("IsOpen"); }
+        set { _animator.SetBool("IsOpen", value); }
     }
 
     public void Awake()
     {
-        _animtor = GetComponent<Animator>();
+        _animator = GetComponent<Animator>();
         // Zero offsets stretch the panel to fill its parent anchors, whatever its layout in the
         // editor.
-        GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
-        GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
+        GetComponent<RectTransform>().offsetMin = Vector2.zero;
+        GetComponent<RectTransform>().offsetMax = Vector2.zero;
     }
 
     /// <summary>
