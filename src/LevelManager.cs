@@ -43,7 +43,7 @@ public class LevelManager : MonoBehaviour {
 	public Button pauseButton;
 	public Button HintButton;
 
-	private int temp;
+	private int randomIndex;
 	private GameObject clone;
 	private float currentTime;
 	/// <summary>
@@ -162,8 +162,8 @@ public class LevelManager : MonoBehaviour {
 		}
 	}
 
-	private void OnApplicationPause(bool p) {
-		if(p) {
+	private void OnApplicationPause(bool paused) {
+		if(paused) {
 			// Pause is delayed by MenuManager, so the pause popup appears only after the coroutine
 			// runs.
 			GameObject.Find("Canvas").GetComponent<MenuManager>().Pause(true);
@@ -200,19 +200,19 @@ public class LevelManager : MonoBehaviour {
 		itemsToFindHolder.GetComponent<RectTransform>().sizeDelta += new Vector2(0,50f);
 		
 		// Choose first item to find randomly 
-		temp = Random.Range (0, hiddenObjectsHolder.childCount);
-		chosenItems.Add (temp);
-		InstantiateItemToFind (temp);
+		randomIndex = Random.Range (0, hiddenObjectsHolder.childCount);
+		chosenItems.Add (randomIndex);
+		InstantiateItemToFind (randomIndex);
 
 		// Choose other items to find 
 		for (int i = 0; i < itemsToFind - 1; i++) {	
 			// Draws again until the index is new, so itemsToFind must not exceed the child count
 			// or this loop never ends.
-			while (chosenItems.Contains(temp)) {
-				temp = Random.Range (0, hiddenObjectsHolder.childCount);	
+			while (chosenItems.Contains(randomIndex)) {
+				randomIndex = Random.Range (0, hiddenObjectsHolder.childCount);	
 			}
-			chosenItems.Add (temp);
-			InstantiateItemToFind (temp);
+			chosenItems.Add (randomIndex);
+			InstantiateItemToFind (randomIndex);
 		}
 
 		itemsToFindHolder.GetComponent<RectTransform>().sizeDelta += new Vector2(0,50f);
@@ -221,13 +221,13 @@ public class LevelManager : MonoBehaviour {
 
 		// Display only specified number of items
 		for (int i = 0; i < hiddenObjectsHolder.childCount - itemsDisplayed; i++) {
-			temp = Random.Range (0, hiddenObjectsHolder.childCount);
+			randomIndex = Random.Range (0, hiddenObjectsHolder.childCount);
 
-			while((chosenItems.Contains(temp)==true) || (hiddenObjectsHolder.GetChild(temp).gameObject.activeSelf == false)) {
-				temp = Random.Range (0, hiddenObjectsHolder.childCount);
+			while((chosenItems.Contains(randomIndex)==true) || (hiddenObjectsHolder.GetChild(randomIndex).gameObject.activeSelf == false)) {
+				randomIndex = Random.Range (0, hiddenObjectsHolder.childCount);
 			}
 
-			hiddenObjectsHolder.GetChild(temp).gameObject.SetActive(false);
+			hiddenObjectsHolder.GetChild(randomIndex).gameObject.SetActive(false);
 		}		
 	}
 
@@ -254,10 +254,10 @@ public class LevelManager : MonoBehaviour {
 
 			for (int i = 0; i < itemsToFindHolder.childCount; i++) {
 
-				Image tempImage = itemsToFindHolder.GetChild (i).GetComponent<Image> ();
+				Image itemToFindImage = itemsToFindHolder.GetChild (i).GetComponent<Image> ();
 				// Adds 0.3 to the background alpha; the item icon is turned to a plain black
 				// silhouette.
-				tempImage.color = tempImage.color + new Color (0, 0, 0, 0.3f);
+				itemToFindImage.color = itemToFindImage.color + new Color (0, 0, 0, 0.3f);
 				itemsToFindHolder.GetChild (i).GetChild (0).GetComponent<Image> ().color = Color.black;
 			}
 

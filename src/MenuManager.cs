@@ -339,22 +339,22 @@ public class MenuManager : MonoBehaviour
         GlobalVariables.gameMode = modeName;
     }
 
-    public void Pause(bool b) {
+    public void Pause(bool paused) {
         // Only the latest request applies; an earlier pending pause or resume is dropped.
         if (pauseCoroutine != null) {
             StopCoroutine (pauseCoroutine);
         }
-        pauseCoroutine = StartCoroutine (PauseWithDelay(b));
+        pauseCoroutine = StartCoroutine (PauseWithDelay(paused));
 
     }
 
-    private IEnumerator PauseWithDelay(bool b) {
+    private IEnumerator PauseWithDelay(bool paused) {
         // The 0.3 second delay lets the current tap or animation finish before the pause takes
         // effect.
         yield return new WaitForSeconds (0.3f);
-        GlobalVariables.paused = b;
+        GlobalVariables.paused = paused;
 
-        if (b == true) {
+        if (paused == true) {
 
             if (Application.loadedLevelName == "Gameplay") {
                 ShowPopUpMenu (GameObject.Find ("Canvas/PopUps/PopUpPause"));
