@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 11: the start, the menus and the dress-up room.</summary>
+/// <summary>The start, the menus and the dress-up room.</summary>
 public class MenuTests : GameTest {
 	static bool Playing(string music) => Find("SoundManager/" + music).GetComponent<AudioSource>().isPlaying;
 	static Vector2 Strip(string path) => Find(path).GetComponent<RectTransform>().offsetMax;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 12 to 18: a round in the Gameplay scene, played with taps, buttons and time.</summary>
+/// <summary>A round in the Gameplay scene, played with taps, buttons and time.</summary>
 public class RoundTests : GameTest {
 	static bool Enabled(string path) => Find(path).GetComponent<Image>().enabled;
 
